@@ -191,7 +191,7 @@ namespace Cyvivia.ConfigService
                     {
                         sqlSelect.Append(" and m_key in (" + filterKeys + ")");
                     }
-                    sqlSelect.Append(string.Format(" union select m_key,m_value,version from view_bel_application_config_publish where application_id={0} and m_key not in (select m_key from view_bel_application_config_publish where application_id=" + appid + " and environment_type='" + EnvironmentType + "' {1}) and environment_type='" + EnvironmentType + "'", Comm.GlobalId, !string.IsNullOrEmpty(VersionName) ? " and version='" + VersionName + "'" : " and version=(select max(version) from view_bel_application_config_publish where application_id=" + appid + " and environment_type='" + EnvironmentType + "')"));
+                    sqlSelect.Append(string.Format(" union select m_key,m_value,version from view_bel_application_config_publish where application_id={0} and m_key not in (select m_key from view_bel_application_config_publish where application_id=" + appid + " and environment_type='" + EnvironmentType + "' {1}) and environment_type='" + EnvironmentType + "' {1}", Comm.GlobalId, !string.IsNullOrEmpty(VersionName) ? " and version='" + VersionName + "'" : " and version=(select max(version) from view_bel_application_config_publish where application_id=" + appid + " and environment_type='" + EnvironmentType + "')"));
                     if (!string.IsNullOrEmpty(filterKeys))
                     {
                         sqlSelect.Append(" and m_key in (" + filterKeys + ")");
