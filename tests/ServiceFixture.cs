@@ -6,6 +6,7 @@ using System.IO;
 using System.Net.Http;
 using System.Text;
 using System.Threading;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
@@ -71,13 +72,21 @@ insert into tb_bel_application_config_file_publish values (2,'PRO',2,'app.json',
 
         public JObject Get(string path)
         {
-            return JObject.Parse(client.GetStringAsync(path).Result);
+            return Parse(client.GetStringAsync(path).Result);
         }
 
         public JObject Post(string path, string json = "")
         {
             HttpResponseMessage response = client.PostAsync(path, new StringContent(json, Encoding.UTF8, "application/json")).Result;
-            return JObject.Parse(response.Content.ReadAsStringAsync().Result);
+            return Parse(response.Content.ReadAsStringAsync().Result);
+        }
+
+        /// <summary>
+        /// Times stay as the service wrote them.
+        /// </summary>
+        private static JObject Parse(string json)
+        {
+            return JsonConvert.DeserializeObject<JObject>(json, new JsonSerializerSettings() { DateParseHandling = DateParseHandling.None });
         }
 
         public void Dispose()
