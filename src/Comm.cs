@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.Data;
 using System.Text;
+using System.Text.RegularExpressions;
 
 
 namespace Cyvivia.ConfigService
@@ -241,7 +242,8 @@ where status='ready'";
                     StringBuilder sb = new StringBuilder();
                     sb.Append("您好<br/><br/>");
                     sb.Append("ApplictionID:" + ApplicationId + "<br/><br/>");
-                    sb.Append("ConnectionString:" + Comm.ConnectionString + "<br/><br/>");
+                    // The password of the connection string is not mailed.
+                    sb.Append("ConnectionString:" + Regex.Replace(Comm.ConnectionString ?? string.Empty, @"\b(password|pwd)\s*=[^;]*", "$1=***", RegexOptions.IgnoreCase) + "<br/><br/>");
                     sb.Append(ErrorContent + "<br/>");
                     sb.Append(DateTime.Now + "<br/><br/>");
                     sb.Append("请及时查看并处理<br/><br/>");

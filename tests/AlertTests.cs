@@ -49,6 +49,7 @@ namespace Cyvivia.ConfigService.Tests
                 string body = Encoding.UTF8.GetString(Convert.FromBase64String(smtp.Messages[0].Split(new[] { "\n\n" }, 2, StringSplitOptions.None)[1]));
                 Assert.Contains("ApplictionID:0<br/><br/>ConnectionString:Data Source=configservice-tests.db", body);
                 Assert.Contains("no such table: tb_bel_application_config_publish_lastUpdateTime", body);
+                Assert.DoesNotContain("db-secret", body);
             }
         }
 
