@@ -222,6 +222,7 @@ namespace Cyvivia.ConfigService
                 {
                     Comm.WriteError(ex, appid);
                     Cat.GetProducer().LogError(ex);
+                    throw;
                 }
             }
             return configinfo;
@@ -277,6 +278,7 @@ namespace Cyvivia.ConfigService
                 {
                     Comm.WriteError(ex, appid);
                     Cat.GetProducer().LogError(ex);
+                    throw;
                 }
             }
             return configinfo;
@@ -336,6 +338,7 @@ namespace Cyvivia.ConfigService
                 {
                     Comm.WriteError(ex, appid);
                     Cat.GetProducer().LogError(ex);
+                    throw;
                 }
             }
             return encrypt;
@@ -400,6 +403,7 @@ namespace Cyvivia.ConfigService
                 {
                     Comm.WriteError(ex, appid);
                     Cat.GetProducer().LogError(ex);
+                    throw;
                 }
             }
             return resource;

@@ -90,6 +90,26 @@ namespace Cyvivia.ConfigService.Tests
         }
 
         [Fact]
+        public void GetConfigsAndGetConfigFile_AnswerCode0WhenThePublishedRowsCantBeRead()
+        {
+            string views = ServiceFixture.Sqlite("select sql || ';' from sqlite_master where name like 'view_bel_application_config%publish';");
+            ServiceFixture.Sqlite("drop view view_bel_application_config_publish; drop view view_bel_application_config_file_publish;");
+            try
+            {
+                var configs = service.Get("Config/GetConfigs?appid=2&lastUpdateTime=2000-01-01");
+                var file = service.Get("Config/GetConfigFile?appid=2&lastUpdateTime=2000-01-01");
+
+                Assert.Equal(0, (int)configs["Code"]);
+                Assert.Contains("no such table: view_bel_application_config_publish", (string)configs["Msg"]);
+                Assert.Equal(0, (int)file["Code"]);
+            }
+            finally
+            {
+                ServiceFixture.Sqlite(views);
+            }
+        }
+
+        [Fact]
         public void GetApplicationList_AnswersEveryApplication()
         {
             var value = service.Get("Config/GetApplicationList")["Value"];
