@@ -40,8 +40,8 @@ namespace Cyvivia.ConfigService
             }
             else if (args[0].ToLower() == "/i" || args[0].ToLower() == "-i")
             {
-                // Installs through the assembly's own installers; any failure is swallowed, so the
-                // command gives no error output.
+                // Installs through the assembly's own installers; a failure prints its message and ends
+                // with exit code 1.
                 try
                 {
                     string[] cmdline = new string[] { };
@@ -54,12 +54,14 @@ namespace Cyvivia.ConfigService
                 catch (Exception e)
                 {
                     string str = e.Message;
+                    Console.WriteLine(str);
+                    Environment.ExitCode = 1;
                 }
             }
             else if (args[0].ToLower() == "/u" || args[0].ToLower() == "-u")
             {
-                // Uninstall passes a null saved state, and failures are likewise swallowed
-                // silently.
+                // Uninstall passes a null saved state; a failure likewise prints its message and ends
+                // with exit code 1.
                 try
                 {
                     string[] cmdline = new string[] { };
@@ -72,6 +74,8 @@ namespace Cyvivia.ConfigService
                 catch (Exception e)
                 {
                     string str = e.Message;
+                    Console.WriteLine(str);
+                    Environment.ExitCode = 1;
                 }
             }
         }
