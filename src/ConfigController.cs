@@ -77,8 +77,8 @@ namespace Cyvivia.ConfigService
         public ResponseInfo<ConfigOjbect> GetConfigs([NotNull]int appid, [NotNull]DateTime lastUpdateTime)
         {
             string vname = base.Request["vname"] ?? "";
-            string appKey = (base.Request["appKey"]) + string.Empty;
-            string filterKeys = (base.Request["filterKeys"]);
+            string appKey = base.Request["appKey"] + string.Empty;
+            string filterKeys = base.Request["filterKeys"];
             try
             {
                 string EnvironmentType = Comm.GetEnvironmentType(appid, base.ClientIp);
@@ -124,7 +124,7 @@ namespace Cyvivia.ConfigService
         public ResponseInfo<ConfigFileObject> GetConfigFile([NotNull]int appid, [NotNull]DateTime lastUpdateTime)
         {
             string vname = base.Request["vname"] ?? "";
-            string appKey = (base.Request["appKey"]) + string.Empty;
+            string appKey = base.Request["appKey"] + string.Empty;
             try
             {
                 string EnvironmentType = Comm.GetEnvironmentType(appid, base.ClientIp);
@@ -422,7 +422,7 @@ namespace Cyvivia.ConfigService
                 using (SqlDbAccess DbExecute = new SqlDbAccess(Comm.ConnectionString))
                 {
                     string sqlSelect = "SELECT id as appId,name as appName,application_key as appKey FROM tb_bel_application";
-                    using (DbDataReader dr = (DbDataReader)DbExecute.GetDataReader(sqlSelect))
+                    using (DbDataReader dr = DbExecute.GetDataReader(sqlSelect))
                     {
                         while (dr.Read())
                         {
@@ -453,7 +453,7 @@ namespace Cyvivia.ConfigService
             using (SqlDbAccess DbExecute = new SqlDbAccess(Comm.ConnectionString))
             {
                 string sqlSelect = "SELECT id as appId,name as appName,application_key as appKey,application_type FROM tb_bel_application where id=" + appid;
-                using (DbDataReader dr = (DbDataReader)DbExecute.GetDataReader(sqlSelect))
+                using (DbDataReader dr = DbExecute.GetDataReader(sqlSelect))
                 {
                     if (dr.Read())
                     {
@@ -484,7 +484,7 @@ namespace Cyvivia.ConfigService
             using (SqlDbAccess DbExecute = new SqlDbAccess(Comm.ConnectionString))
             {
                 string sqlSelect = "SELECT top 1 id as appId,name as appName,application_key as appKey,application_category_id FROM tb_bel_application where name='" + Information.EncodingSqlString(appName) + "'";
-                using (DbDataReader dr = (DbDataReader)DbExecute.GetDataReader(sqlSelect))
+                using (DbDataReader dr = DbExecute.GetDataReader(sqlSelect))
                 {
                     if (dr.Read())
                     {
@@ -499,7 +499,7 @@ namespace Cyvivia.ConfigService
                 {
                     sqlSelect = "select top 1 name,parent_id,[description] from tb_bel_application_category where id=" + applicationDetail.ApplicationCategoryId;
                     int parentid = 0;
-                    using (DbDataReader dr = (DbDataReader)DbExecute.GetDataReader(sqlSelect))
+                    using (DbDataReader dr = DbExecute.GetDataReader(sqlSelect))
                     {
                         if (dr.Read())
                         {
@@ -511,7 +511,7 @@ namespace Cyvivia.ConfigService
                     if (parentid > 1)
                     {
                         sqlSelect = "select top 1 name,[description] from tb_bel_application_category where id=" + parentid;
-                        using (DbDataReader dr = (DbDataReader)DbExecute.GetDataReader(sqlSelect))
+                        using (DbDataReader dr = DbExecute.GetDataReader(sqlSelect))
                         {
                             if (dr.Read())
                             {
@@ -520,7 +520,7 @@ namespace Cyvivia.ConfigService
                         }
                     }
                     sqlSelect = "select distinct name,sms,email from (select b.name,b.sms,b.email from re_bel_application_contact a inner join tb_bel_monitor_contact b on b.id=a.contact_id where a.application_id=" + applicationDetail.AppId + " union select b.name,b.sms,b.email from re_bel_application_category_contact a inner join tb_bel_monitor_contact b on b.id=a.contact_id inner join tb_bel_application c on a.application_category_id=c.application_category_id where c.id=" + applicationDetail.AppId + ") a";
-                    using (DbDataReader dr = (DbDataReader)DbExecute.GetDataReader(sqlSelect))
+                    using (DbDataReader dr = DbExecute.GetDataReader(sqlSelect))
                     {
                         while (dr.Read())
                         {
@@ -795,7 +795,7 @@ namespace Cyvivia.ConfigService
         public ResponseInfo<SmtpConfig> GetSmtpConfig()
         {
             SmtpConfig smtpConfig = new SmtpConfig();
-            smtpConfig.SupportMailSmtp = System.Configuration.ConfigurationManager.AppSettings["SupportMailSmtp"]; ;
+            smtpConfig.SupportMailSmtp = System.Configuration.ConfigurationManager.AppSettings["SupportMailSmtp"];
             smtpConfig.SupportMailUsername = System.Configuration.ConfigurationManager.AppSettings["SupportMailUsername"];
             smtpConfig.SupportMailPassword = System.Configuration.ConfigurationManager.AppSettings["SupportMailPassword"];
             smtpConfig.SupportMailAddresss = System.Configuration.ConfigurationManager.AppSettings["SupportMailAddresss"];
