@@ -53,8 +53,7 @@ namespace Cyvivia.ConfigService
                 }
                 catch (Exception e)
                 {
-                    string str = e.Message;
-                    Console.WriteLine(str);
+                    Console.WriteLine(e.Message);
                     Environment.ExitCode = 1;
                 }
             }
@@ -73,8 +72,7 @@ namespace Cyvivia.ConfigService
                 }
                 catch (Exception e)
                 {
-                    string str = e.Message;
-                    Console.WriteLine(str);
+                    Console.WriteLine(e.Message);
                     Environment.ExitCode = 1;
                 }
             }
