@@ -594,16 +594,16 @@ namespace Cyvivia.ConfigService
                     DataTable dt = DbExecute.GetDataTable(sqlSelect);
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
-                        ApplicationServerObject serverObject = new ApplicationServerObject();
-                        serverObject.ServerId = int.Parse(dt.Rows[i]["server_id"].ToString());
-                        serverObject.AppId = int.Parse(dt.Rows[i]["application_id"].ToString());
-                        serverObject.ServiceAddress = dt.Rows[i]["service_address"] + string.Empty;
-                        serverObject.ServerIp = dt.Rows[i]["ip_address"] + string.Empty;
-                        serverObject.LocalPath = dt.Rows[i]["local_path"] + string.Empty;
-                        serverObject.Environment = dt.Rows[i]["environment_type"] + string.Empty;
-                        serverObject.Status = dt.Rows[i]["status"] + string.Empty;
-                        serverObject.IsOnline = Convert.ToBoolean(dt.Rows[i]["is_online"]);
-                        applicationServerList.Add(serverObject);
+                        ApplicationServerObject applicationServerObject = new ApplicationServerObject();
+                        applicationServerObject.ServerId = int.Parse(dt.Rows[i]["server_id"].ToString());
+                        applicationServerObject.AppId = int.Parse(dt.Rows[i]["application_id"].ToString());
+                        applicationServerObject.ServiceAddress = dt.Rows[i]["service_address"] + string.Empty;
+                        applicationServerObject.ServerIp = dt.Rows[i]["ip_address"] + string.Empty;
+                        applicationServerObject.LocalPath = dt.Rows[i]["local_path"] + string.Empty;
+                        applicationServerObject.Environment = dt.Rows[i]["environment_type"] + string.Empty;
+                        applicationServerObject.Status = dt.Rows[i]["status"] + string.Empty;
+                        applicationServerObject.IsOnline = Convert.ToBoolean(dt.Rows[i]["is_online"]);
+                        applicationServerList.Add(applicationServerObject);
                     }
                 }
                 //返回数据
@@ -634,16 +634,16 @@ namespace Cyvivia.ConfigService
                     DataTable dt = DbExecute.GetDataTable(sqlSelect);
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
-                        ApplicationServerObject serverObject = new ApplicationServerObject();
-                        serverObject.ServerId = int.Parse(dt.Rows[i]["server_id"].ToString());
-                        serverObject.AppId = int.Parse(dt.Rows[i]["application_id"].ToString());
-                        serverObject.ServiceAddress = dt.Rows[i]["service_address"] + string.Empty;
-                        serverObject.ServerIp = dt.Rows[i]["ip_address"] + string.Empty;
-                        serverObject.LocalPath = dt.Rows[i]["local_path"] + string.Empty;
-                        serverObject.Environment = dt.Rows[i]["environment_type"] + string.Empty;
-                        serverObject.Status = dt.Rows[i]["status"] + string.Empty;
-                        serverObject.IsOnline = Convert.ToBoolean(dt.Rows[i]["is_online"]);
-                        applicationServerList.Add(serverObject);
+                        ApplicationServerObject applicationServerObject = new ApplicationServerObject();
+                        applicationServerObject.ServerId = int.Parse(dt.Rows[i]["server_id"].ToString());
+                        applicationServerObject.AppId = int.Parse(dt.Rows[i]["application_id"].ToString());
+                        applicationServerObject.ServiceAddress = dt.Rows[i]["service_address"] + string.Empty;
+                        applicationServerObject.ServerIp = dt.Rows[i]["ip_address"] + string.Empty;
+                        applicationServerObject.LocalPath = dt.Rows[i]["local_path"] + string.Empty;
+                        applicationServerObject.Environment = dt.Rows[i]["environment_type"] + string.Empty;
+                        applicationServerObject.Status = dt.Rows[i]["status"] + string.Empty;
+                        applicationServerObject.IsOnline = Convert.ToBoolean(dt.Rows[i]["is_online"]);
+                        applicationServerList.Add(applicationServerObject);
                     }
                 }
                 //返回数据
@@ -674,16 +674,16 @@ namespace Cyvivia.ConfigService
                     DataTable dt = DbExecute.GetDataTable(sqlSelect);
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
-                        ApplicationServerObject serverObject = new ApplicationServerObject();
-                        serverObject.ServerId = int.Parse(dt.Rows[i]["server_id"].ToString());
-                        serverObject.AppId = int.Parse(dt.Rows[i]["application_id"].ToString());
-                        serverObject.ServiceAddress = dt.Rows[i]["service_address"] + string.Empty;
-                        serverObject.ServerIp = dt.Rows[i]["ip_address"] + string.Empty;
-                        serverObject.LocalPath = dt.Rows[i]["local_path"] + string.Empty;
-                        serverObject.Environment = dt.Rows[i]["environment_type"] + string.Empty;
-                        serverObject.Status = dt.Rows[i]["status"] + string.Empty;
-                        serverObject.IsOnline = Convert.ToBoolean(dt.Rows[i]["is_online"]);
-                        applicationServerList.Add(serverObject);
+                        ApplicationServerObject applicationServerObject = new ApplicationServerObject();
+                        applicationServerObject.ServerId = int.Parse(dt.Rows[i]["server_id"].ToString());
+                        applicationServerObject.AppId = int.Parse(dt.Rows[i]["application_id"].ToString());
+                        applicationServerObject.ServiceAddress = dt.Rows[i]["service_address"] + string.Empty;
+                        applicationServerObject.ServerIp = dt.Rows[i]["ip_address"] + string.Empty;
+                        applicationServerObject.LocalPath = dt.Rows[i]["local_path"] + string.Empty;
+                        applicationServerObject.Environment = dt.Rows[i]["environment_type"] + string.Empty;
+                        applicationServerObject.Status = dt.Rows[i]["status"] + string.Empty;
+                        applicationServerObject.IsOnline = Convert.ToBoolean(dt.Rows[i]["is_online"]);
+                        applicationServerList.Add(applicationServerObject);
                     }
                 }
                 //返回数据
