@@ -7,7 +7,7 @@ namespace Cyvivia.ConfigService
     {
         /// <summary>
         /// Plain data holder for an application and its contacts; multi-valued fields are joined
-        /// with |.
+        /// with commas.
         /// </summary>
         public int AppId { get; set; }
         public string AppName { get; set; }
@@ -18,11 +18,11 @@ namespace Cyvivia.ConfigService
         public string ApplicationBU { get; set; }
         //应用分类
         public string ApplicationCategory { get; set; }
-        //联系人姓名 如：联系人1|联系人2
+        //联系人姓名 如：联系人1,联系人2
         public string ApplicationContact { get; set; }
-        //电话 多个以|分隔
+        //电话 多个以,分隔
         public string ContactMobiles { get; set; }
-        //邮箱 多个以|分隔
+        //邮箱 多个以,分隔
         public string ContactEmails { get; set; } 
     }
 }
